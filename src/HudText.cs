@@ -1,0 +1,17 @@
+using UnityEngine;
+using DG.Tweening;
+
+public class HudText
+{
+	/// <summary>
+	/// Shows the score at the target, floats it up 0.5 units over 1 s, then despawns it.
+	/// </summary>
+	public static void Show (Transform trans, int score)
+	{		
+		var hTrans = Rooster.PoolUtils.Spawn<tk2dTextMesh> ("HudText", trans.position, Quaternion.identity);
+		hTrans.text = score.ToString ();
+		hTrans.transform.DOMoveY (trans.position.y + 0.5f, 1f).OnComplete (delegate() {			
+			Rooster.PoolUtils.Despawn (hTrans.transform);
+		});
+	}
+}

@@ -1,0 +1,104 @@
+using UnityEngine;
+using Rooster;
+using GameData;
+
+namespace Rooster {
+    /// <summary>
+    /// Routes each ad call to the provider chosen by the remote Game settings. When no settings
+    /// have arrived yet, every call falls back to AdMob.
+    /// </summary>
+    public class AdsManager : SingletonGame<AdsManager> {
+        public void LoadAds() {
+            // Read on every call rather than cached, so settings that arrive later switch the
+            // provider for the calls that follow.
+            Game game = Singleton<RoosterCrossAdManager>.Instance.Game;
+
+            if (game != null) {
+                // adType 0 selects AdMob.
+                if (game.adType == 0)
+                {
+                    SingletonGame<AdmobManager>.Instance.LoadAdmob(
+                        Singleton<RoosterCrossAdManager>.Instance.Game.admobConfig);
+                }
+                else if (game.adType == 1)
+                {
+                    
+                }
+            } else {
+                // No remote settings yet, so AdMob is loaded with a null config.
+                SingletonGame<AdmobManager>.Instance.LoadAdmob(null);
+            }
+        }
+
+        /// <summary>
+        /// Same routing as LoadAds. With no settings every call still goes to AdMob.
+        /// </summary>
+        public void RequestInterestitial() {
+            Game game = Singleton<RoosterCrossAdManager>.Instance.Game;
+
+            if (game != null) {
+                if (game.adType == 0)
+                {
+                    SingletonGame<AdmobManager>.Instance.RequestInterstitial();
+                }
+                else if (game.adType == 1)
+                {
+                    
+                }
+            } else {
+                SingletonGame<AdmobManager>.Instance.RequestInterstitial();
+            }
+        }
+
+        public void ShowBanner() {
+            Game game = Singleton<RoosterCrossAdManager>.Instance.Game;
+
+            if (game != null) {
+                if (game.adType == 0)
+                {
+                    SingletonGame<AdmobManager>.Instance.ShowBanner();
+                }
+                else if (game.adType == 1)
+                {
+                    
+                }
+            } else {
+                SingletonGame<AdmobManager>.Instance.ShowBanner();
+            }
+        }
+
+        public void ShowInterestitial() {
+            Game game = Singleton<RoosterCrossAdManager>.Instance.Game;
+
+            if (game != null) {
+                if (game.adType == 0)
+                {
+                    SingletonGame<AdmobManager>.Instance.ShowInterstitial();
+                }
+                else if (game.adType == 1)
+                {
+                    
+                }
+            } else {
+                SingletonGame<AdmobManager>.Instance.ShowInterstitial();
+            }
+        }
+
+        public void HideBanner() {
+            Game game = Singleton<RoosterCrossAdManager>.Instance.Game;
+
+            if (game != null) {
+                if (game.adType == 0)
+                {
+                    SingletonGame<AdmobManager>.Instance.HideBanner();
+                }
+                else if (game.adType == 1)
+                {
+                   
+                }
+            } else {
+                SingletonGame<AdmobManager>.Instance.HideBanner();
+            }
+        }
+    }
+}
