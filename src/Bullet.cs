@@ -1,4 +1,3 @@
-using Assets.Bravivio.Scripts.Factory.Interfaces;
 using DG.Tweening;
 using Rooster;
 using UnityEngine;

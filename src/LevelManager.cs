@@ -1,4 +1,3 @@
-using Assets.Bravivio.Scripts.Extension;
 using DG.Tweening;
 using Rooster;
 using System.Collections.Generic;

@@ -204,7 +204,7 @@ public class TankEnemy : RayCastController
     void CheckTierTank()
     {
         // Normal tier keeps the values just restored in OnEnable.
-        if (this.tierTank == TierTank.NormalTier)
+        if (this.tierTank == TierTank.Default)
         {
         }
         else if (this.tierTank == TierTank.SecondTier)
@@ -251,7 +251,7 @@ public class TankEnemy : RayCastController
     {
         // A four-tier tank stays at four; the sprite is still refreshed, which also drops any
         // HP-based prefix.
-        if (this.tierTank == TierTank.NormalTier)
+        if (this.tierTank == TierTank.Default)
         {
             SecondTier();
         }
@@ -525,7 +525,7 @@ public class TankEnemy : RayCastController
 
     int GetIndexTierTank()
     {
-        if (this.tierTank == TierTank.NormalTier) return 0;
+        if (this.tierTank == TierTank.Default) return 0;
         if (this.tierTank == TierTank.SecondTier) return 1;
         if (this.tierTank == TierTank.ThirdTier) return 2;
         if (this.tierTank == TierTank.FourTier) return 3;

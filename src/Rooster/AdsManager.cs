@@ -8,6 +8,10 @@ namespace Rooster {
     /// have arrived yet, every call falls back to AdMob.
     /// </summary>
     public class AdsManager : SingletonGame<AdsManager> {
+        void Start() {
+            LoadAds();
+        }
+
         public void LoadAds() {
             // Read on every call rather than cached, so settings that arrive later switch the
             // provider for the calls that follow.
@@ -22,7 +26,7 @@ namespace Rooster {
                 }
                 else if (game.adType == 1)
                 {
-                    
+                    SingletonGame<StartAppManager>.Instance.LoadStartApp();
                 }
             } else {
                 // No remote settings yet, so AdMob is loaded with a null config.
@@ -60,7 +64,7 @@ namespace Rooster {
                 }
                 else if (game.adType == 1)
                 {
-                    
+                    SingletonGame<StartAppManager>.Instance.ShowBanner();
                 }
             } else {
                 SingletonGame<AdmobManager>.Instance.ShowBanner();
@@ -77,7 +81,7 @@ namespace Rooster {
                 }
                 else if (game.adType == 1)
                 {
-                    
+                    SingletonGame<StartAppManager>.Instance.ShowInterestitial();
                 }
             } else {
                 SingletonGame<AdmobManager>.Instance.ShowInterstitial();
@@ -94,7 +98,7 @@ namespace Rooster {
                 }
                 else if (game.adType == 1)
                 {
-                   
+                    SingletonGame<StartAppManager>.Instance.HideBanner();
                 }
             } else {
                 SingletonGame<AdmobManager>.Instance.HideBanner();

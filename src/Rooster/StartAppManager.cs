@@ -52,8 +52,8 @@ namespace Rooster {
         /// registers the video listener, which only logs completion.
         /// </summary>
         public void LoadStartApp() {
-            adEventListener = new StartAppAd.AdEventListenerImplementation();
-            videoListener = new StartAppAd.VideoListenerImplementation();
+            adEventListener = new AdEventListenerImplementation();
+            videoListener = new VideoListenerImplementation();
             StartApp.StartAppWrapper.setVideoListener(videoListener);
         }
 
