@@ -31,7 +31,7 @@ public static class Scenes
         ".B.BSB.B.B.B.",
         ".B.BB...BB.B.",
         ".B...CCC...B.",
-        ".~::P.CHC....",
+        ".~::PCHC.....",
     };
 
     static readonly string[] Musics = { "main_menu", "main_music" };

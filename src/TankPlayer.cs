@@ -603,6 +603,7 @@ public class TankPlayer : RayCastController
 		GameSharePref.SetTier (1);
 		Rooster.SingletonGame<GameManager>.Instance.UpdateLife (-1);
 
+		if (DPad != null) {
 		DPad.OnPressLeft.RemoveAllListeners ();
 		DPad.OnPressRight.RemoveAllListeners ();
 		DPad.OnPressUp.RemoveAllListeners ();
@@ -610,6 +611,7 @@ public class TankPlayer : RayCastController
 
 		DPad.onMoveEnd.RemoveAllListeners ();
 		DPad.onMoveStart.RemoveAllListeners ();
+		}
 
 		DPad = null;
 
