@@ -104,6 +104,7 @@ public class GameManager : SingletonGame<GameManager>
 
     public void GameWin()
     {
+        if (TankPlayer != null)
         TankPlayer.StopTankPlayer();
         UIMainGameManager.Instance.ShowPopupVictory();
     }

@@ -14,6 +14,9 @@ public class PopupPause : SingletonGame<PopupPause>
         // Freezes gameplay while the popup is open. Every button sets timeScale back to 1 before
         // it leaves.
         Time.timeScale = 0;
+        btnResume.ButtonDownEvent -= OnClickResume;
+        btnMaps.ButtonDownEvent -= OnClickMaps;
+        btnQuit.ButtonDownEvent -= OnClickQuit;
         btnResume.ButtonDownEvent += OnClickResume;
         btnMaps.ButtonDownEvent += OnClickMaps;
         btnQuit.ButtonDownEvent += OnClickQuit;
