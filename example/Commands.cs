@@ -105,7 +105,8 @@ public static class Commands
     static void Press(string name, bool down)
     {
         ETCDPad pad = Object.FindObjectOfType<ETCDPad>();
-        tk2dButton button = Find(name) == null ? null : Find(name).GetComponent<tk2dButton>();
+        GameObject control = Find(name);
+        tk2dButton button = control == null ? null : control.GetComponent<tk2dButton>();
         if (Directions.Contains(name) && pad != null)
         {
             if (down)
@@ -231,14 +232,18 @@ public static class Commands
         return field.ToString();
     }
 
+    /// <summary>
+    /// The mark of each tag, and its priority in a shared cell.
+    /// </summary>
+    static readonly (string, char, int)[] Marks =
+    {
+        ("Player", 'P', 6), ("Enemy", 'E', 6), ("BulletPlayer", '*', 5), ("BulletEnemy", 'o', 5), ("Bonus", '+', 4),
+        ("Brick", 'B', 2), ("BrickCastle", 'B', 2), ("Stone", 'S', 2), ("Ice", ':', 1),
+    };
+
     static char Mark(GameObject go, out int priority)
     {
-        var marks = new[]
-        {
-            ("Player", 'P', 6), ("Enemy", 'E', 6), ("BulletPlayer", '*', 5), ("BulletEnemy", 'o', 5), ("Bonus", '+', 4),
-            ("Brick", 'B', 2), ("BrickCastle", 'B', 2), ("Stone", 'S', 2), ("Ice", ':', 1),
-        };
-        var found = marks.FirstOrDefault(m => go.CompareTag(m.Item1));
+        var found = Marks.FirstOrDefault(m => go.CompareTag(m.Item1));
         priority = found.Item3;
         if (found.Item2 != 0)
         {

@@ -47,6 +47,10 @@ namespace Rooster
                 return reused;
             }
 
+            foreach (Transform gone in prefabOf.Keys.Where(t => t == null).ToList())
+            {
+                prefabOf.Remove(gone);
+            }
             Transform instance = Object.Instantiate(prefab, position, rotation);
             prefabOf[instance] = prefab;
             return instance;

@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         public const float FrameTime = 1f / 60;
         internal static readonly List<GameObject> roots = new List<GameObject>();
-        internal static readonly List<Object> destroyQueue = new List<Object>();
+        internal static readonly List<GameObject> destroyQueue = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
@@ -140,9 +140,9 @@ namespace UnityEngine
             Resume(c => !c.waitsFixed && c.frame < frameCount && Time.exactTime + 1e-6 >= c.resumeAt);
             while (destroyQueue.Count > 0)
             {
-                Object obj = destroyQueue[0];
+                GameObject go = destroyQueue[0];
                 destroyQueue.RemoveAt(0);
-                DestroyNow(obj, true);
+                DestroyNow(go, true);
             }
             keysDown.Clear();
             if (pendingScene != null)
@@ -255,24 +255,11 @@ namespace UnityEngine
             }
         }
 
-        static void DestroyNow(Object obj, bool notify)
+        static void DestroyNow(GameObject go, bool notify)
         {
-            GameObject go = obj as GameObject;
             version++;
-            if (obj.destroyed || (go == null && !(obj is Component)))
+            if (go.destroyed)
             {
-                return;
-            }
-            if (go == null)
-            {
-                var component = (Component)obj;
-                if (notify && component is MonoBehaviour behaviour && behaviour.enableSent)
-                {
-                    Send(behaviour, "OnDisable");
-                }
-                component.destroyed = true;
-                component.go.components.Remove(component);
-                coroutines.RemoveAll(c => c.owner == component);
                 return;
             }
             if (notify && go.activeInHierarchy)

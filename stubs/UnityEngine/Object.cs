@@ -57,11 +57,12 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Takes effect at the end of the frame; a GameObject takes its children with it.
+        /// Takes effect at the end of the frame and takes the children with it. The game destroys
+        /// only GameObjects, so only they are taken here.
         /// </summary>
         public static void Destroy(Object obj)
         {
-            Host.destroyQueue.Add(obj);
+            Host.destroyQueue.Add((GameObject)obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
