@@ -27,6 +27,8 @@ public class GameManager : SingletonGame<GameManager>
 
     public bool isTest;
 
+    private bool isGameOver;
+
     void Awake()
     {
         // In test mode, the HUD texts and the start popup are skipped.
@@ -75,11 +77,16 @@ public class GameManager : SingletonGame<GameManager>
     }
 
     /// <summary>
-    /// Runs on a base hit or when lives run out. It freezes every enemy and the player, cancels
-    /// pending arrivals and shows the popup after 2 s.
+    /// Runs once, on a base hit or when lives run out. It freezes every enemy and the player,
+    /// cancels pending arrivals and shows the popup after 2 s.
     /// </summary>
     public void GameOver()
     {
+        if (isGameOver)
+        {
+            return;
+        }
+        isGameOver = true;
         SoundManager.Instance.PlaySound("explosion_castle");
         GameController.Instance.ActiveRelease();
         Bird.Instance.Action();

@@ -59,6 +59,8 @@ public class TankEnemy : RayCastController
     float tankSpeedPool;
     int powerPool;
     string prefixAnimPool;
+    // The tier's speed without ice; ice entry and exit compute speed from it.
+    float currentTankSpeed;
 
     bool isStopTank;
 
@@ -78,6 +80,7 @@ public class TankEnemy : RayCastController
         HP = HPPool;
         bulletSpeed = bulletSpeedPool;
         tankSpeed = tankSpeedPool;
+        currentTankSpeed = tankSpeedPool;
         power = powerPool;
         prefixAnim = prefixAnimPool;
         // ShowShip swaps in 1792 and HideShip restores 1808, so a reused tank must start from 1808
@@ -229,6 +232,7 @@ public class TankEnemy : RayCastController
         this.bulletSpeed = BulletSpeedTierSecond;
         this.prefixAnim = prefixTierSecond;
         this.tankSpeed = TankSpeedTierSecond;
+        this.currentTankSpeed = this.tankSpeed;
     }
 
     void ThirdTier()
@@ -237,6 +241,7 @@ public class TankEnemy : RayCastController
         this.bulletSpeed = BulletSpeedTierThird;
         this.prefixAnim = prefixTierThird;
         this.tankSpeed = TankSpeedTierThird;
+        this.currentTankSpeed = this.tankSpeed;
     }
 
     void FourTier()
@@ -245,6 +250,7 @@ public class TankEnemy : RayCastController
         this.bulletSpeed = BulletSpeedTierFour;
         this.prefixAnim = prefixTierFour;
         this.tankSpeed = TankSpeedTierFour;
+        this.currentTankSpeed = this.tankSpeed;
     }
 
     public override void UpgradeTierTank()
@@ -350,7 +356,7 @@ public class TankEnemy : RayCastController
         else if (col.CompareTag("Ice"))
         {
             //Tăng tốc mỗi khi vào khu vực băng
-            this.tankSpeed = this.tankSpeedPool + 0.7f;
+            this.tankSpeed = this.currentTankSpeed + 0.7f;
         }
     }
 
@@ -358,7 +364,7 @@ public class TankEnemy : RayCastController
     {
         if (col.CompareTag("Ice"))
         {
-            this.tankSpeed = this.tankSpeedPool;
+            this.tankSpeed = this.currentTankSpeed;
         }
     }
 
@@ -375,12 +381,14 @@ public class TankEnemy : RayCastController
 
     void BonusBomb()
     {
-        GameManager.TankPlayer.EnemyEatBomb();
+        if (GameManager.TankPlayer != null)
+            GameManager.TankPlayer.EnemyEatBomb();
     }
 
     void BonusClock()
     {
-        GameManager.TankPlayer.EnemyEatClock();
+        if (GameManager.TankPlayer != null)
+            GameManager.TankPlayer.EnemyEatClock();
     }
 
     /// <summary>

@@ -47,6 +47,7 @@ public class TankPlayer : RayCastController
 	private Vector3 gunRight = new Vector3 (0.15f, 0);
 
 	private List<GameObject> stoneCastleList = new List<GameObject> ();//lưu giữ list stone nếu bị bắn
+	private Coroutine protectCastle;
 	/// <summary>
 	/// Bullets from the last shot; a new shot waits until none of them is active.
 	/// </summary>
@@ -63,8 +64,8 @@ public class TankPlayer : RayCastController
 		// the "_up" animation played below.
 		direction = 2;
 		tierTank = TierTank.Default;
-		// Captured before the saved tier is applied below; ice entry and exit compute speed from
-		// this value.
+		// The default tier's speed; each tier method sets it again, and ice entry and exit compute
+		// speed from this value.
 		currentTankSpeed = tankSpeed;
 		anim.Stop ();
 
@@ -174,10 +175,11 @@ public class TankPlayer : RayCastController
 
 	private void OnMoveEnd ()
 	{		
+		// Cleared even while frozen, so a pad let go during the freeze does not drive afterwards.
+		pressDPad = false;
 		if (isTankClock) {
 			return;
 		}
-		pressDPad = false;
 		anim.Stop ();
 		Rooster.SingletonGame<GameController>.Instance.ActiveRelease ();
 	}
@@ -277,6 +279,7 @@ public class TankPlayer : RayCastController
 		bulletSpeed = BulletSpeedTierSecond;
 		prefixAnim = tierSecondPrefix;
 		tankSpeed = TankSpeedTierSecond;
+		currentTankSpeed = tankSpeed;
 		// Saved at once, so the tier carries into the next session until DestroyTank sets it back
 		// to 1.
 		GameSharePref.SetTier (2);
@@ -288,6 +291,7 @@ public class TankPlayer : RayCastController
 		bulletSpeed = BulletSpeedTierThird;
 		prefixAnim = tierThirdPrefix;
 		tankSpeed = TankSpeedTierThird;
+		currentTankSpeed = tankSpeed;
 		GameSharePref.SetTier (3);
 	}
 
@@ -297,6 +301,7 @@ public class TankPlayer : RayCastController
 		bulletSpeed = BulletSpeedTierFour;
 		prefixAnim = tierFourPrefix;
 		tankSpeed = TankSpeedTierFour;
+		currentTankSpeed = tankSpeed;
 		GameSharePref.SetTier (4);
 	}
 
@@ -398,8 +403,11 @@ public class TankPlayer : RayCastController
 			GameObject go = Instantiate (Rooster.SingletonGame<GameManager>.Instance.stonePref, position, Quaternion.identity) as GameObject;
 			stoneCastleList.Add (go);
 		}
-		StopCoroutine ("TimeProtectCastle");
-		StartCoroutine ("TimeProtectCastle");
+		// GameManager runs the timer, so the castle is rebuilt even if this tank is destroyed first.
+		if (protectCastle != null) {
+			Rooster.SingletonGame<GameManager>.Instance.StopCoroutine (protectCastle);
+		}
+		protectCastle = Rooster.SingletonGame<GameManager>.Instance.StartCoroutine (TimeProtectCastle ());
 	}
 
 	IEnumerator TimeProtectCastle ()

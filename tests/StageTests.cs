@@ -162,6 +162,12 @@ public class StageTests : GameTest
         Run("wait 1.5");
         Assert.Equal('P', Cell(0, 12));
         Assert.Equal(1f, Player.tankSpeed, 3);
+        Eat("Star", Player);
+        Run("hold right", "wait 0.4");
+        Assert.Equal(1.9f, Player.tankSpeed, 3);
+        Run("wait 1.5");
+        Assert.Equal('P', Cell(4, 12));
+        Assert.Equal(1.2f, Player.tankSpeed, 3);
     }
 
     [Fact]
@@ -334,12 +340,19 @@ public class StageTests : GameTest
     public void ProtectCastleTurnsTheCastleToStoneForTenSeconds()
     {
         PlayStage(1);
+        int bricks = GameObject.FindGameObjectsWithTag("BrickCastle").Length;
         Eat("ProtectCastle", Player);
         Assert.Equal('S', Cell(AboveBase(1)));
-        Run("wait 9.8");
+        Run("wait 4");
+        Eat("ProtectCastle", Player);
+        EnemyFires(Player.transform.position, 3);
+        Run("wait 0.05");
+        Assert.True(Player == null);
+        Run("wait 9.75");
         Assert.Equal('S', Cell(AboveBase(1)));
         Run("wait 0.3");
         Assert.Equal('B', Cell(AboveBase(1)));
+        Assert.Equal(bricks, GameObject.FindGameObjectsWithTag("BrickCastle").Length);
         Assert.Equal(0, GameObject.FindGameObjectsWithTag("Stone").Count(s => s.transform.parent == null));
     }
 
@@ -380,15 +393,18 @@ public class StageTests : GameTest
     public void AnEnemyTakingTheClockFreezesThePlayerWithACountdown()
     {
         PlayStage(1);
-        Vector3 start = Player.transform.position;
+        Run("hold up");
         Eat("Clock", Enemies()[0]);
+        Vector3 start = Player.transform.position;
         Assert.Contains("txtSlient: 00:08S\n", Commands.Look());
-        Run("hold up", "wait 7.4");
+        Run("release up", "hold up", "wait 7.4");
         Assert.Contains("txtSlient: 00:01S\n", Commands.Look());
         Assert.Equal(start, Player.transform.position);
-        Run("wait 0.6");
+        Run("release up", "wait 0.6");
         Assert.DoesNotContain("txtSlient", Commands.Look());
-        Run("release up", "hold up", "wait 0.3");
+        Run("wait 0.3");
+        Assert.Equal(start, Player.transform.position);
+        Run("hold up", "wait 0.3");
         Assert.NotEqual(start, Player.transform.position);
     }
 
@@ -398,8 +414,11 @@ public class StageTests : GameTest
         PlayStage(1);
         Eat("Bomb", Enemies()[0]);
         Assert.True(Player == null);
+        Eat("Bomb", Enemies()[0]);
+        Eat("Clock", Enemies()[0]);
         Assert.Contains("txtLife: LIFE: 1\n", Commands.Look());
-        Run("wait 1");
+        Assert.DoesNotContain("txtSlient", Commands.Look());
+        Run("wait 0.9");
         Eat("ProtectCastle", Player);
         Eat("ProtectCastle", Enemies()[0]);
         Assert.Equal('.', Cell(AboveBase(1)));
@@ -413,6 +432,12 @@ public class StageTests : GameTest
         TankEnemy tank = Enemies().First(e => e.tierTank == TierTank.Default);
         Eat("Star", tank);
         Assert.Equal(TierTank.SecondTier, tank.tierTank);
+        tank.transform.position = Scenes.At(2, 12);
+        Run("wait 0.05");
+        Assert.Equal(1.7f, tank.tankSpeed, 3);
+        tank.transform.position = Scenes.At(6, 5);
+        Run("wait 0.05");
+        Assert.Equal(1f, tank.tankSpeed, 3);
         Eat("Gun", tank);
         Assert.Equal(TierTank.FourTier, tank.tierTank);
         Eat("ProtectTank", tank);

@@ -49,7 +49,7 @@ namespace Rooster
 
         /// <summary>
         /// isReload leaves other tracks running, so several can play at once. Otherwise every track
-        /// is stopped before the requested one starts.
+        /// is stopped before the requested one starts. Unknown names are ignored.
         /// </summary>
         public void PlayMusic(string musicName, bool isReload)
         {
@@ -64,6 +64,10 @@ namespace Rooster
 
             // SingleOrDefault throws if two clips share the same name.
             AudioClip clipMusic = musics.SingleOrDefault(d => d.name == musicName);
+            if (clipMusic == null)
+            {
+                return;
+            }
 
             if (musicList.Count > 0 && !isReload)
             {
@@ -181,6 +185,10 @@ namespace Rooster
             }
 
             AudioClip clipSound = sounds.SingleOrDefault(d => d.name == soundName);
+            if (clipSound == null)
+            {
+                return;
+            }
             // The shorter overloads play at Vector3.zero. The volume field is used unless one is
             // passed in.
             AudioSource.PlayClipAtPoint(clipSound, position, volume);

@@ -440,6 +440,11 @@ namespace UnityEngine
             Host.coroutines.Where(c => c.owner == this && c.methodName == methodName).ToList().ForEach(c => c.Stop());
         }
 
+        public void StopCoroutine(Coroutine routine)
+        {
+            routine.Stop();
+        }
+
         public void StopAllCoroutines()
         {
             Host.coroutines.Where(c => c.owner == this).ToList().ForEach(c => c.Stop());
