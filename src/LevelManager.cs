@@ -10,7 +10,7 @@ using UnityEngine;
 public class LevelManager : SingletonGame<LevelManager>
 {
     public List<TankEnemy> tanks;
-    public List<Vector3> CasltePositions { get; set; }
+    public List<Vector3> CastlePositions { get; set; }
     private string[] bonusStrs = new string[] { "[Bonus]Bomb", "[Bonus]Clock", "[Bonus]Gun", "[Bonus]Life", "[Bonus]ProtectCastle", "[Bonus]ProtectTank", "[Bonus]Ship", "[Bonus]Star"};
     public List<SpawnTank> SpawnTanks { get; set; }
     public List<GameObject> NumEnemies { get; set; }
@@ -25,7 +25,7 @@ public class LevelManager : SingletonGame<LevelManager>
 
     void Start()
     {
-        CasltePositions = GameObject.FindGameObjectsWithTag("BrickCastleParent").Select(d => d.transform.position).ToList();
+        CastlePositions = GameObject.FindGameObjectsWithTag("BrickCastleParent").Select(d => d.transform.position).ToList();
         SpawnTanks = FindObjectsOfType<SpawnTank>().Where(d => d.tag == "SpawnTank").ToList();
         NumEnemies = GameObject.FindGameObjectsWithTag("NumEnemy").ToList();
         // UpdateNumEnemy hides the last entry, so this order decides which icon disappears first.

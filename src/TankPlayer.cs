@@ -399,7 +399,7 @@ public class TankPlayer : RayCastController
 				Destroy (brick);
 			}
 		}
-		foreach (Vector3 position in Rooster.SingletonGame<LevelManager>.Instance.CasltePositions) {
+		foreach (Vector3 position in Rooster.SingletonGame<LevelManager>.Instance.CastlePositions) {
 			GameObject go = Instantiate (Rooster.SingletonGame<GameManager>.Instance.stonePref, position, Quaternion.identity) as GameObject;
 			stoneCastleList.Add (go);
 		}
@@ -421,7 +421,7 @@ public class TankPlayer : RayCastController
 			}
 		}
 		stoneCastleList.Clear ();
-		foreach (Vector3 position in Rooster.SingletonGame<LevelManager>.Instance.CasltePositions) {
+		foreach (Vector3 position in Rooster.SingletonGame<LevelManager>.Instance.CastlePositions) {
 			// Rebuilt bricks are not kept in any list.
 			GameObject go = Instantiate (Rooster.SingletonGame<GameManager>.Instance.brickcastlePref, position, Quaternion.identity) as GameObject;
 		}
