@@ -79,25 +79,25 @@ namespace Rooster
 
             // Each source's GameObject is named after its clip, so a track reuses the source
             // created the first time it was played.
-            AudioSource source2 = musicList.SingleOrDefault(d => d.name == clipMusic.name);
-            if (source2 != null)
+            AudioSource existingSource = musicList.SingleOrDefault(d => d.name == clipMusic.name);
+            if (existingSource != null)
             {
                 // A track that is already playing is left alone, so it does not restart from the
                 // beginning.
-                if (!source2.isPlaying)
+                if (!existingSource.isPlaying)
                 {
-                    source2.Play();
-                    source2.loop = true;
+                    existingSource.Play();
+                    existingSource.loop = true;
                 }
             }
             else
             {
-                GameObject obj2 = new GameObject(clipMusic.name);
-                obj2.AddComponent<AudioSource>();
+                GameObject musicObject = new GameObject(clipMusic.name);
+                musicObject.AddComponent<AudioSource>();
 
-                obj2.transform.parent = transform;
+                musicObject.transform.parent = transform;
 
-                AudioSource source = obj2.GetComponent<AudioSource>();
+                AudioSource source = musicObject.GetComponent<AudioSource>();
                 source.clip = clipMusic;
                 source.loop = true;
                 // volumeMusic is only applied when the source is created. Later changes do not
