@@ -34,7 +34,7 @@ public class GameSharePref
 	public static void SetCurrentLevel (int level)
 	{
 		// Levels above 35 are not stored.
-		if (level > 35) {
+		if (level > MapManager.MAX_LEVEL) {
 			return;
 		}
 		PlayerPrefs.SetInt ("current_level", level);
@@ -68,7 +68,7 @@ public class GameSharePref
 	public static void Passlevel (int currentLevel)
 	{
 		// Max level moves up only when the cleared level is the current max, and stops at 35.
-		if (currentLevel == GetMaxLevel () && GetMaxLevel () < 35) {
+		if (currentLevel == GetMaxLevel () && GetMaxLevel () < MapManager.MAX_LEVEL) {
 			SetMaxLevel ();
 		}
 	}

@@ -24,11 +24,11 @@ public class PopupVictory : SingletonGame<PopupVictory> {
     public void Show()
     {
         SoundManager.Instance.StopAllMusic();
-        int pts1 = 100 * LevelManager.Instance.tankGroup1;
-        int pts2 = 200 * LevelManager.Instance.tankGroup2;
-        int pts3 = 300 * LevelManager.Instance.tankGroup3;
-        int pts4 = 400 * LevelManager.Instance.tankGroup4;
-        int pts5 = 500 * LevelManager.Instance.tankGroup5;
+        int pts1 = Constants.TankGroupScore1 * LevelManager.Instance.tankGroup1;
+        int pts2 = Constants.TankGroupScore2 * LevelManager.Instance.tankGroup2;
+        int pts3 = Constants.TankGroupScore3 * LevelManager.Instance.tankGroup3;
+        int pts4 = Constants.TankGroupScore4 * LevelManager.Instance.tankGroup4;
+        int pts5 = Constants.TankGroupScore5 * LevelManager.Instance.tankGroup5;
         // The total is fixed when Show is called. The count labels below read LevelManager again
         // when they appear.
         int total = pts1 + pts2 + pts3 + pts4 + pts5 + LevelManager.Instance.totalScore;

@@ -19,7 +19,7 @@ public class SpawnTank : MonoBase
 
     private IEnumerator HideAppear(int stt, int indexSpawn, Action<int[]> callback)
     {
-        yield return new WaitForSeconds(1);
+        yield return new WaitForSeconds(Constants.TimeAppearTank);
         if (callback != null)
         {
             callback(new int[] { stt, indexSpawn });

@@ -356,7 +356,7 @@ public class TankEnemy : RayCastController
         else if (col.CompareTag("Ice"))
         {
             //Tăng tốc mỗi khi vào khu vực băng
-            this.tankSpeed = this.currentTankSpeed + 0.7f;
+            this.tankSpeed = this.currentTankSpeed + Constants.BonusIceSpeed;
         }
     }
 
@@ -559,7 +559,7 @@ public class TankEnemy : RayCastController
         {
             //Tiếp tục nhích lại
             seqStop = DOTween.Sequence();
-            seqStop.AppendInterval(8).AppendCallback(() =>
+            seqStop.AppendInterval(Constants.TimeClock).AppendCallback(() =>
             {
                 isStopTank = false;
                 isFire = true;
@@ -589,7 +589,7 @@ public class TankEnemy : RayCastController
     IEnumerator TimeProtectTank()
     {
         //Ẩn sau 10 giây
-        yield return new WaitForSeconds(10);
+        yield return new WaitForSeconds(Constants.TimeProtectTank);
         HideProtectTank();
     }
 
