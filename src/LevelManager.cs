@@ -52,7 +52,7 @@ public class LevelManager : SingletonGame<LevelManager>
             // delay. With 20 icons, the first arrival uses tanks[0] and hides one icon, so the
             // next one uses index 1.
             SpawnTanks[i].ShowAppear(20 - NumEnemies.Count, i, (arr) => {
-                var enemy = PoolUtils.Spawn<TankEnemy>(tanks[arr[0]].transform, SpawnTanks[arr[1]].transform.position, Quaternion.identity);
+                PoolUtils.Spawn<TankEnemy>(tanks[arr[0]].transform, SpawnTanks[arr[1]].transform.position, Quaternion.identity);
             });
             UpdateNumEnemy();
         }
@@ -61,7 +61,7 @@ public class LevelManager : SingletonGame<LevelManager>
         DOTween.Sequence().AppendInterval(1.5f).AppendCallback(() => {
             int i = Random.Range(0, SpawnTanks.Count);
             SpawnTanks[i].ShowAppear(20 - NumEnemies.Count, i, (arr) => {
-                var enemy = PoolUtils.Spawn<TankEnemy>(tanks[arr[0]].transform, SpawnTanks[arr[1]].transform.position, Quaternion.identity);
+                PoolUtils.Spawn<TankEnemy>(tanks[arr[0]].transform, SpawnTanks[arr[1]].transform.position, Quaternion.identity);
             });
             UpdateNumEnemy();
         });
@@ -81,7 +81,7 @@ public class LevelManager : SingletonGame<LevelManager>
         }
 
         SpawnTanks[i].ShowAppear(20 - NumEnemies.Count, i, (arr) => {
-            var enemy = PoolUtils.Spawn<TankEnemy>(tanks[arr[0]].transform, SpawnTanks[arr[1]].transform.position, Quaternion.identity);
+            PoolUtils.Spawn<TankEnemy>(tanks[arr[0]].transform, SpawnTanks[arr[1]].transform.position, Quaternion.identity);
         });
         UpdateNumEnemy();
     }
@@ -92,7 +92,7 @@ public class LevelManager : SingletonGame<LevelManager>
         if (!GameManager.Instance.IsEndLife())
         {
             GameManager.Instance.spawnTankPlayer.ShowAppear(0, 0, (index) => {
-                var tankPlayer = Instantiate(GameManager.Instance.tankPlayerPref, GameManager.Instance.spawnTankPlayer.transform.position, Quaternion.identity) as GameObject;
+                var tankPlayer = Instantiate(GameManager.Instance.tankPlayerPref, GameManager.Instance.spawnTankPlayer.transform.position, Quaternion.identity);
                 GameManager.TankPlayer = tankPlayer.GetComponent<TankPlayer>();
             });
         }

@@ -103,8 +103,7 @@ public class TankEnemy : RayCastController
                 CheckDirectionTank();
 
                 //Tiếp tục di chuyển sau 0.2 giây
-                Sequence seqCon = DOTween.Sequence();
-                seqCon.AppendInterval(0.2f).AppendCallback(() => { isMove = true; });
+                DOTween.Sequence().AppendInterval(0.2f).AppendCallback(() => { isMove = true; });
             }
         };
 
@@ -323,10 +322,9 @@ public class TankEnemy : RayCastController
                 //Bắn 2 đạn: Nhưng viên này cách nhau 0.15s
                 for (int i = 0; i < 2; i++)
                 {
-                    Sequence sqr = DOTween.Sequence();
                     // The first bullet has a 0 s interval; each callback reads direction at spawn
                     // time, so a turn within 0.15 s splits the pair.
-                    sqr.AppendInterval(0.15f * i).AppendCallback(() =>
+                    DOTween.Sequence().AppendInterval(0.15f * i).AppendCallback(() =>
                     {
                         BulletEnemy bullet = PoolUtils.Spawn<BulletEnemy>("BulletEnemy", gunTip.position,
                             Quaternion.identity);

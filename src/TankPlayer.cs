@@ -400,7 +400,7 @@ public class TankPlayer : RayCastController
 			}
 		}
 		foreach (Vector3 position in Rooster.SingletonGame<LevelManager>.Instance.CastlePositions) {
-			GameObject go = Instantiate (Rooster.SingletonGame<GameManager>.Instance.stonePref, position, Quaternion.identity) as GameObject;
+			GameObject go = Instantiate (Rooster.SingletonGame<GameManager>.Instance.stonePref, position, Quaternion.identity);
 			stoneCastleList.Add (go);
 		}
 		// GameManager runs the timer, so the castle is rebuilt even if this tank is destroyed first.
@@ -423,7 +423,7 @@ public class TankPlayer : RayCastController
 		stoneCastleList.Clear ();
 		foreach (Vector3 position in Rooster.SingletonGame<LevelManager>.Instance.CastlePositions) {
 			// Rebuilt bricks are not kept in any list.
-			GameObject go = Instantiate (Rooster.SingletonGame<GameManager>.Instance.brickcastlePref, position, Quaternion.identity) as GameObject;
+			Instantiate (Rooster.SingletonGame<GameManager>.Instance.brickcastlePref, position, Quaternion.identity);
 		}
 	}
 
