@@ -19,7 +19,7 @@ public class PopupGameover : SingletonGame<PopupGameover> {
             AdsManager.Instance.ShowInterestitial();
         });
 
-        SingletonGame<GoogleAnalyticManager>.Instance.ReportEvent("LevelFailed", "Failed : " + GameSharePref.GetCurrentLevel());
+        GoogleAnalyticManager.Instance.ReportEvent("LevelFailed", "Failed : " + GameSharePref.GetCurrentLevel());
     }
 
     private void OnClickQuit(tk2dButton source)

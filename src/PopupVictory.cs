@@ -102,6 +102,6 @@ public class PopupVictory : SingletonGame<PopupVictory> {
         GameSharePref.SetHighScore(GameSharePref.GetCurrentLevel(), total);
 
         GameSharePref.Passlevel(GameSharePref.GetCurrentLevel());
-        SingletonGame<GoogleAnalyticManager>.Instance.ReportEvent("LevelPassed", "Success : " + GameSharePref.GetCurrentLevel());
+        GoogleAnalyticManager.Instance.ReportEvent("LevelPassed", "Success : " + GameSharePref.GetCurrentLevel());
     }
 }

@@ -129,7 +129,7 @@ public class TankPlayer : RayCastController
 		anim.Play (prefixAnim + "_down");
 		direction = 3;
 		gunTip.localPosition = gunDown;
-		Rooster.SingletonGame<GameController>.Instance.ActiveDown ();
+		GameController.Instance.ActiveDown ();
 	}
 
 	private void OnMoveUp ()
@@ -140,7 +140,7 @@ public class TankPlayer : RayCastController
 		anim.Play (prefixAnim + "_up");
 		direction = 2;
 		gunTip.localPosition = gunUp;
-		Rooster.SingletonGame<GameController>.Instance.ActiveUp ();
+		GameController.Instance.ActiveUp ();
 	}
 
 	private void OnMoveRight ()
@@ -151,7 +151,7 @@ public class TankPlayer : RayCastController
 		anim.Play (prefixAnim + "_right");
 		direction = 1;
 		gunTip.localPosition = gunRight;
-		Rooster.SingletonGame<GameController>.Instance.ActiveRight ();
+		GameController.Instance.ActiveRight ();
 	}
 
 	private void OnMoveLeft ()
@@ -162,7 +162,7 @@ public class TankPlayer : RayCastController
 		anim.Play (prefixAnim + "_left");
 		direction = 0;
 		gunTip.localPosition = gunLeft;
-		Rooster.SingletonGame<GameController>.Instance.ActiveLeft ();
+		GameController.Instance.ActiveLeft ();
 	}
 
 	private void OnMoveStart ()
@@ -181,7 +181,7 @@ public class TankPlayer : RayCastController
 			return;
 		}
 		anim.Stop ();
-		Rooster.SingletonGame<GameController>.Instance.ActiveRelease ();
+		GameController.Instance.ActiveRelease ();
 	}
 
 	public void OnFire ()
@@ -269,7 +269,7 @@ public class TankPlayer : RayCastController
 			break;
 		}
 		// Score and floating text apply to every bonus type, including any not matched above.
-		Rooster.SingletonGame<LevelManager>.Instance.totalScore += bonus.score;
+		LevelManager.Instance.totalScore += bonus.score;
 		HudText.Show (bonus.transform, bonus.score);
 	}
 
@@ -329,7 +329,7 @@ public class TankPlayer : RayCastController
 
 	private void BonusLife ()
 	{		
-		Rooster.SingletonGame<GameManager>.Instance.UpdateLife (1);
+		GameManager.Instance.UpdateLife (1);
 	}
 
 	private void BonusGun ()
@@ -346,13 +346,13 @@ public class TankPlayer : RayCastController
 
 	private void BonusBomb ()
 	{
-		Rooster.SingletonGame<CameraManager>.Instance.ShakeCamera (0.1f);
+		CameraManager.Instance.ShakeCamera (0.1f);
 		TankEnemy[] tanks = FindObjectsOfType<TankEnemy> ();
 		if (tanks.Length > 0) {
 			foreach (TankEnemy tank in tanks) {
 				Rooster.SoundManager.ins.PlaySound("buzz_enemy");
 				// Each enemy removed by the bomb counts toward the level's tank total.
-				Rooster.SingletonGame<LevelManager>.Instance.UpdateTotalTank ();
+				LevelManager.Instance.UpdateTotalTank ();
 				Rooster.PoolUtils.Despawn (tank.trans);
 				Rooster.PoolUtils.Spawn ("Explosion" + Random.Range (1, 7), tank.trans.position, Quaternion.identity);
 			}
@@ -368,12 +368,12 @@ public class TankPlayer : RayCastController
 
 		// Refills with three spawns (indexes 0 to 2) at once and one random spawn 1.5 s later.
 		for (int i = 0; i < 3; i++) {
-			Rooster.SingletonGame<LevelManager>.Instance.SpawnTank (i);
+			LevelManager.Instance.SpawnTank (i);
 		}
 		Sequence s = DOTween.Sequence ();
 		s.AppendInterval (1.5f);
 		s.AppendCallback (() => {
-			Rooster.SingletonGame<LevelManager>.Instance.SpawnTankRandom ();
+			LevelManager.Instance.SpawnTankRandom ();
 		});
 	}
 
@@ -399,15 +399,15 @@ public class TankPlayer : RayCastController
 				Destroy (brick);
 			}
 		}
-		foreach (Vector3 position in Rooster.SingletonGame<LevelManager>.Instance.CastlePositions) {
-			GameObject go = Instantiate (Rooster.SingletonGame<GameManager>.Instance.stonePref, position, Quaternion.identity);
+		foreach (Vector3 position in LevelManager.Instance.CastlePositions) {
+			GameObject go = Instantiate (GameManager.Instance.stonePref, position, Quaternion.identity);
 			stoneCastleList.Add (go);
 		}
 		// GameManager runs the timer, so the castle is rebuilt even if this tank is destroyed first.
 		if (protectCastle != null) {
-			Rooster.SingletonGame<GameManager>.Instance.StopCoroutine (protectCastle);
+			GameManager.Instance.StopCoroutine (protectCastle);
 		}
-		protectCastle = Rooster.SingletonGame<GameManager>.Instance.StartCoroutine (TimeProtectCastle ());
+		protectCastle = GameManager.Instance.StartCoroutine (TimeProtectCastle ());
 	}
 
 	IEnumerator TimeProtectCastle ()
@@ -421,9 +421,9 @@ public class TankPlayer : RayCastController
 			}
 		}
 		stoneCastleList.Clear ();
-		foreach (Vector3 position in Rooster.SingletonGame<LevelManager>.Instance.CastlePositions) {
+		foreach (Vector3 position in LevelManager.Instance.CastlePositions) {
 			// Rebuilt bricks are not kept in any list.
-			Instantiate (Rooster.SingletonGame<GameManager>.Instance.brickcastlePref, position, Quaternion.identity);
+			Instantiate (GameManager.Instance.brickcastlePref, position, Quaternion.identity);
 		}
 	}
 
@@ -501,8 +501,8 @@ public class TankPlayer : RayCastController
 		timeStop = Constants.TimeClock;
 		zzz.gameObject.SetActive (true);
 		zzz.Play ();		
-		Rooster.SingletonGame<GameManager>.Instance.txtSlient.gameObject.SetActive (true);
-		Rooster.SingletonGame<GameManager>.Instance.txtSlient.text = StringUtils.ConvertSecondToTimer ((int)timeStop) + "S";
+		GameManager.Instance.txtSlient.gameObject.SetActive (true);
+		GameManager.Instance.txtSlient.text = StringUtils.ConvertSecondToTimer ((int)timeStop) + "S";
 		// Restarting means a second clock during a freeze resets the countdown to 8.
 		StopCoroutine ("EnemyTimeClock");
 		StartCoroutine ("EnemyTimeClock");
@@ -513,12 +513,12 @@ public class TankPlayer : RayCastController
 		while (true) {
 			yield return new WaitForSeconds (1);			
 			timeStop--;
-			Rooster.SingletonGame<GameManager>.Instance.txtSlient.text = StringUtils.ConvertSecondToTimer ((int)timeStop) + "S";
+			GameManager.Instance.txtSlient.text = StringUtils.ConvertSecondToTimer ((int)timeStop) + "S";
 			// timeStop drops by whole seconds from 8, so it reaches exactly 0 after eight ticks.
 			if (timeStop == 0) {
 				isTankClock = false;
 				timeStop = Constants.TimeClock;
-				Rooster.SingletonGame<GameManager>.Instance.txtSlient.gameObject.SetActive (false);
+				GameManager.Instance.txtSlient.gameObject.SetActive (false);
 				zzz.Stop ();
 				zzz.gameObject.SetActive (false);
 				StopCoroutine ("EnemyTimeClock");
@@ -609,7 +609,7 @@ public class TankPlayer : RayCastController
 		// Losing the tank resets the saved tier to 1, so the next spawn starts at the default
 		// tier.
 		GameSharePref.SetTier (1);
-		Rooster.SingletonGame<GameManager>.Instance.UpdateLife (-1);
+		GameManager.Instance.UpdateLife (-1);
 
 		if (DPad != null) {
 		DPad.OnPressLeft.RemoveAllListeners ();
@@ -624,15 +624,15 @@ public class TankPlayer : RayCastController
 		DPad = null;
 
 		Rooster.PoolUtils.Spawn ("Explosion2", transform.position, Quaternion.identity);
-		Rooster.SingletonGame<CameraManager>.Instance.ShakeCamera (0.1f);
+		CameraManager.Instance.ShakeCamera (0.1f);
 		// The new player tank is spawned before this one goes; Destroy takes effect at the end of
 		// the frame.
-		Rooster.SingletonGame<LevelManager>.Instance.SpawnTankPlayer ();
+		LevelManager.Instance.SpawnTankPlayer ();
 
 		// This also stops the freeze countdown, so its label and particles are hidden here.
 		StopAllCoroutines ();
 
-		Rooster.SingletonGame<GameManager>.Instance.txtSlient.gameObject.SetActive (false);
+		GameManager.Instance.txtSlient.gameObject.SetActive (false);
 		zzz.gameObject.SetActive (false);
 
 		Destroy (gameObject);

@@ -44,14 +44,14 @@ public class UIMainGameManager : SingletonGame<UIMainGameManager> {
     public void ShowPopupPause()
     {
         // Clears every direction highlight before the game freezes.
-        SingletonGame<GameController>.Instance.ActiveRelease();
+        GameController.Instance.ActiveRelease();
         SoundManager.Instance.PlaySound("pause");
         popupPause.SetActive(true);
     }
 
     public void ShowPopupVictory()
     {
-        SingletonGame<GameController>.Instance.ActiveRelease();
+        GameController.Instance.ActiveRelease();
 
         popupVictory.SetActive(true);
         PopupVictory.Instance.Show();

@@ -21,16 +21,16 @@ namespace Rooster {
                 // adType 0 selects AdMob.
                 if (game.adType == 0)
                 {
-                    SingletonGame<AdmobManager>.Instance.LoadAdmob(
+                    AdmobManager.Instance.LoadAdmob(
                         Singleton<RoosterCrossAdManager>.Instance.Game.admobConfig);
                 }
                 else if (game.adType == 1)
                 {
-                    SingletonGame<StartAppManager>.Instance.LoadStartApp();
+                    StartAppManager.Instance.LoadStartApp();
                 }
             } else {
                 // No remote settings yet, so AdMob is loaded with a null config.
-                SingletonGame<AdmobManager>.Instance.LoadAdmob(null);
+                AdmobManager.Instance.LoadAdmob(null);
             }
         }
 
@@ -43,14 +43,14 @@ namespace Rooster {
             if (game != null) {
                 if (game.adType == 0)
                 {
-                    SingletonGame<AdmobManager>.Instance.RequestInterstitial();
+                    AdmobManager.Instance.RequestInterstitial();
                 }
                 else if (game.adType == 1)
                 {
                     
                 }
             } else {
-                SingletonGame<AdmobManager>.Instance.RequestInterstitial();
+                AdmobManager.Instance.RequestInterstitial();
             }
         }
 
@@ -60,14 +60,14 @@ namespace Rooster {
             if (game != null) {
                 if (game.adType == 0)
                 {
-                    SingletonGame<AdmobManager>.Instance.ShowBanner();
+                    AdmobManager.Instance.ShowBanner();
                 }
                 else if (game.adType == 1)
                 {
-                    SingletonGame<StartAppManager>.Instance.ShowBanner();
+                    StartAppManager.Instance.ShowBanner();
                 }
             } else {
-                SingletonGame<AdmobManager>.Instance.ShowBanner();
+                AdmobManager.Instance.ShowBanner();
             }
         }
 
@@ -77,14 +77,14 @@ namespace Rooster {
             if (game != null) {
                 if (game.adType == 0)
                 {
-                    SingletonGame<AdmobManager>.Instance.ShowInterstitial();
+                    AdmobManager.Instance.ShowInterstitial();
                 }
                 else if (game.adType == 1)
                 {
-                    SingletonGame<StartAppManager>.Instance.ShowInterestitial();
+                    StartAppManager.Instance.ShowInterestitial();
                 }
             } else {
-                SingletonGame<AdmobManager>.Instance.ShowInterstitial();
+                AdmobManager.Instance.ShowInterstitial();
             }
         }
 
@@ -94,14 +94,14 @@ namespace Rooster {
             if (game != null) {
                 if (game.adType == 0)
                 {
-                    SingletonGame<AdmobManager>.Instance.HideBanner();
+                    AdmobManager.Instance.HideBanner();
                 }
                 else if (game.adType == 1)
                 {
-                    SingletonGame<StartAppManager>.Instance.HideBanner();
+                    StartAppManager.Instance.HideBanner();
                 }
             } else {
-                SingletonGame<AdmobManager>.Instance.HideBanner();
+                AdmobManager.Instance.HideBanner();
             }
         }
     }
