@@ -11,7 +11,7 @@ public class Explosion : MonoBase
     /// </summary>
     void OnEnable()
     {
-        StartCoroutine("DestroyBullet");
+        StartCoroutine("DespawnExplosion");
     }
 
     void OnDisable()
@@ -19,7 +19,7 @@ public class Explosion : MonoBase
 
     }
 
-    private IEnumerator DestroyBullet()
+    private IEnumerator DespawnExplosion()
     {
         yield return new WaitForSeconds(time);
         PoolUtils.Despawn(transform);

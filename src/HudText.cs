@@ -8,10 +8,10 @@ public class HudText
 	/// </summary>
 	public static void Show (Transform trans, int score)
 	{		
-		var hTrans = Rooster.PoolUtils.Spawn<tk2dTextMesh> ("HudText", trans.position, Quaternion.identity);
-		hTrans.text = score.ToString ();
-		hTrans.transform.DOMoveY (trans.position.y + 0.5f, 1f).OnComplete (delegate() {			
-			Rooster.PoolUtils.Despawn (hTrans.transform);
+		var textMesh = Rooster.PoolUtils.Spawn<tk2dTextMesh> ("HudText", trans.position, Quaternion.identity);
+		textMesh.text = score.ToString ();
+		textMesh.transform.DOMoveY (trans.position.y + 0.5f, 1f).OnComplete (delegate() {			
+			Rooster.PoolUtils.Despawn (textMesh.transform);
 		});
 	}
 }
