@@ -35,7 +35,7 @@ public class Bullet : MonoBase
 
     public override void OnTriggerEnter2D(Collider2D col)
     {
-        if (col.CompareTag("Wall"))
+        if (col.CompareTag(Tags.Wall))
         {
             Rooster.PoolUtils.Despawn(trans);
         }

@@ -49,13 +49,13 @@ public class BulletEnemy : Bullet
     public override void OnTriggerEnter2D(Collider2D col)
     {
         base.OnTriggerEnter2D(col);
-        if (col.CompareTag("Brick") || col.CompareTag("BrickCastle"))
+        if (col.CompareTag(Tags.Brick) || col.CompareTag(Tags.BrickCastle))
         {
             Destroy(col.gameObject);
             PoolUtils.Despawn(trans, 0.01f);
             PoolUtils.Spawn("HitBullet", col.transform.position, Quaternion.identity);
         }
-        else if (col.CompareTag("Stone"))
+        else if (col.CompareTag(Tags.Stone))
         {
             // Only a four-tier shooter breaks stone, but any bullet stops on it.
             if (tierTank == TierTank.FourTier)
@@ -65,17 +65,17 @@ public class BulletEnemy : Bullet
             PoolUtils.Despawn(trans, 0.01f);
             PoolUtils.Spawn("HitBullet", col.transform.position, Quaternion.identity);
         }
-        else if (col.CompareTag("BulletPlayer"))
+        else if (col.CompareTag(Tags.BulletPlayer))
         {
             PoolUtils.Despawn(trans);
         }
-        else if (col.CompareTag("Player"))
+        else if (col.CompareTag(Tags.Player))
         {
             // Damage comes from the tank that fired this bullet.
             GameManager.TankPlayer.UpdateHP(tankEnemy.power);
             PoolUtils.Despawn(trans);
         }
-        else if (col.CompareTag("Bird"))
+        else if (col.CompareTag(Tags.Bird))
         {
             // A bullet reaching the base ends the match.
             GameManager.Instance.GameOver();

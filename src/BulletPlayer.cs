@@ -48,13 +48,13 @@ public class BulletPlayer : Bullet
     public override void OnTriggerEnter2D(Collider2D col)
     {
         base.OnTriggerEnter2D(col);
-        if (col.CompareTag("Brick") || col.CompareTag("BrickCastle"))
+        if (col.CompareTag(Tags.Brick) || col.CompareTag(Tags.BrickCastle))
         {
             Destroy(col.gameObject);
             PoolUtils.Despawn(trans, 0.01f);
             PoolUtils.Spawn("HitBullet", col.transform.position, Quaternion.identity);
         }
-        else if (col.CompareTag("Stone"))
+        else if (col.CompareTag(Tags.Stone))
         {
             // Stone breaks only for a four-tier player tank. The bullet is removed either way.
             if (tierTank == TierTank.FourTier)
@@ -64,12 +64,12 @@ public class BulletPlayer : Bullet
             PoolUtils.Despawn(trans, 0.01f);
             PoolUtils.Spawn("HitBullet", col.transform.position, Quaternion.identity);
         }
-        else if (col.CompareTag("BulletEnemy"))
+        else if (col.CompareTag(Tags.BulletEnemy))
         {
             PoolUtils.Despawn(trans);
             PoolUtils.Spawn("HitBullet", col.transform.position, Quaternion.identity);
         }
-        else if (col.CompareTag("Enemy"))
+        else if (col.CompareTag(Tags.Enemy))
         {
             TankEnemy tankEnemy = col.GetComponent<TankEnemy>();
             // Damage uses the current player tank's power.
@@ -77,7 +77,7 @@ public class BulletPlayer : Bullet
             PoolUtils.Despawn(trans);
             PoolUtils.Spawn("HitBullet", col.transform.position, Quaternion.identity);
         }
-        else if (col.CompareTag("Bird"))
+        else if (col.CompareTag(Tags.Bird))
         {
             // A player bullet hitting the base also ends the game.
             GameManager.Instance.GameOver();

@@ -25,9 +25,9 @@ public class LevelManager : SingletonGame<LevelManager>
 
     void Start()
     {
-        CastlePositions = GameObject.FindGameObjectsWithTag("BrickCastleParent").Select(d => d.transform.position).ToList();
-        SpawnTanks = FindObjectsOfType<SpawnTank>().Where(d => d.tag == "SpawnTank").ToList();
-        NumEnemies = GameObject.FindGameObjectsWithTag("NumEnemy").ToList();
+        CastlePositions = GameObject.FindGameObjectsWithTag(Tags.BrickCastleParent).Select(d => d.transform.position).ToList();
+        SpawnTanks = FindObjectsOfType<SpawnTank>().Where(d => d.tag == Tags.SpawnTank).ToList();
+        NumEnemies = GameObject.FindGameObjectsWithTag(Tags.NumEnemy).ToList();
         // UpdateNumEnemy hides the last entry, so this order decides which icon disappears first.
         NumEnemies.Reverse();
 
@@ -119,8 +119,8 @@ public class LevelManager : SingletonGame<LevelManager>
 
     public void SpawnBonus()
     {
-        Transform transLimitBegin = GameObject.FindGameObjectWithTag("LimitBegin").transform;
-        Transform transLimitEnd = GameObject.FindGameObjectWithTag("LimitEnd").transform;
+        Transform transLimitBegin = GameObject.FindGameObjectWithTag(Tags.LimitBegin).transform;
+        Transform transLimitEnd = GameObject.FindGameObjectWithTag(Tags.LimitEnd).transform;
 
         // The pickup lands at a random point in the rectangle between the LimitBegin and LimitEnd
         // markers.

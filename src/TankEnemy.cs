@@ -345,13 +345,13 @@ public class TankEnemy : RayCastController
 
     public override void OnTriggerEnter2D(Collider2D col)
     {
-        if (col.CompareTag("Bonus"))
+        if (col.CompareTag(Tags.Bonus))
         {
             Bonus bonus = col.GetComponent<Bonus>();
             EatBonus(bonus);
             PoolUtils.Despawn(bonus.transform);
         }
-        else if (col.CompareTag("Ice"))
+        else if (col.CompareTag(Tags.Ice))
         {
             //Tăng tốc mỗi khi vào khu vực băng
             this.tankSpeed = this.currentTankSpeed + Constants.BonusIceSpeed;
@@ -360,7 +360,7 @@ public class TankEnemy : RayCastController
 
     public override void OnTriggerExit2D(Collider2D col)
     {
-        if (col.CompareTag("Ice"))
+        if (col.CompareTag(Tags.Ice))
         {
             this.tankSpeed = this.currentTankSpeed;
         }
@@ -395,7 +395,7 @@ public class TankEnemy : RayCastController
     void BonusProtectCastle()
     {
         //Phá đi cái cũ
-        var listCastleBrick = GameObject.FindGameObjectsWithTag("BrickCastleParent");
+        var listCastleBrick = GameObject.FindGameObjectsWithTag(Tags.BrickCastleParent);
         if (listCastleBrick.Length > 0)
         {
             foreach (var item in listCastleBrick)
